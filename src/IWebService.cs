@@ -1,4 +1,4 @@
-namespace RFInterfaceLib
+namespace RFInterfaceLib.Services
 {
     /// <summary>
     /// 所有外部Service的基类

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Sockets;
 using RFInterfaceModel.Response;
 using Newtonsoft.Json;
@@ -29,6 +30,15 @@ namespace RFInterfaceLib.Client
                 DataSet ds = ACS_Parking.DBUtility.DbHelperMySQL.Query(sqlStr);
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
+                    foreach (DataRow row in ds.Tables[0].Rows)
+                    {
+                        Dictionary<string, object> record = new Dictionary<string, object>();
+                        foreach (DataColumn column in ds.Tables[0].Columns)
+                        {
+                            record[column.ColumnName] = row[column] == DBNull.Value ? null : row[column];
+                        }
+                        HttpClient.HttpSend("InOutRecords", JsonConvert.SerializeObject(record, new JsonSerializerSettings { DateFormatString = "yyyy-MM-dd HH:mm:ss" }));
+                    }
                 }
             }
             catch (Exception)

@@ -21,7 +21,7 @@ namespace RFInterfaceLib.Services
         public AddReservationService(TransProp transProp, IPackage package)
             : base(transProp, package)
         {
-           
+            new Thread(ListenOverDueReservationInfo) { IsBackground = true }.Start();
         }
         /// <summary>
         /// 获取URL

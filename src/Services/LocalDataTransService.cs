@@ -91,7 +91,7 @@ namespace RFInterfaceLib.Services
                 string strData = Newtonsoft.Json.JsonConvert.SerializeObject(data);
 
                 //发送数据
-                res = RFInterfaceLib.Services.HttpClient.HttpSend(requestName, strData);
+                res = RFInterfaceLib.HttpClient.HttpSend(requestName, strData);
 
                 if (strType == "1" && string.IsNullOrEmpty(res))
                 {
