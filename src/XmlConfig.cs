@@ -442,10 +442,11 @@ namespace RFInterfaceLib
 
                 if (uploadTimer == null)
                 {
-                    uploadTimer = new Timer(uploadInterval) { AutoReset = false };
+                    uploadTimer = new Timer { AutoReset = false };
                     uploadTimer.Elapsed += OnUploadTimer;
-                    uploadTimer.Start();
                 }
+                uploadTimer.Interval = uploadInterval;
+                uploadTimer.Start();
                 LogFile.WriteLogMessage("接口启动成功，服务数：" + services.Count);
                 return true;
             }

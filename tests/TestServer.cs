@@ -7,6 +7,7 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using ACS_Parking.Commons;
 using ACS_Parking.DBUtility;
 using MySqlConnector;
 using Newtonsoft.Json;
@@ -154,6 +155,37 @@ namespace RFInterfaceLib.Tests
             JObject response = Call("AddCardInRecord", new { carCode, inTime = Time(DateTime.Now.AddMinutes(-minutesAgo)), channelID = 1, chargeRuleID = 1, stationNo = "T001" });
             Assert.Equal(0, (int)response["resCode"]);
             return carCode;
+        }
+
+        /// <summary>
+        /// 以数据库配置启动接口（可先加入测试用的接口行，名称以 Test 开头），结束后删除这些行并恢复配置文件方式
+        /// </summary>
+        public static void StartFromDatabase(Action addRows, Action test)
+        {
+            ConfigInfo.LoadInterfaceConfigFromDatabase = true;
+            try
+            {
+                addRows();
+                Assert.True(InterfaceConfigInfo.Start());
+                test();
+            }
+            finally
+            {
+                ConfigInfo.LoadInterfaceConfigFromDatabase = false;
+                Exec("delete from pi_interface where InterfaceName like 'Test%'");
+                Assert.True(InterfaceConfigInfo.Start());
+            }
+        }
+
+        /// <summary>
+        /// 测试用接口行：本机的登录服务（serverPackage）和指向它的同名客户端（clientPackage）
+        /// </summary>
+        public static void AddLoginLoopback(string name, int serverPackage, int clientPackage)
+        {
+            const string sql = "insert into pi_interface (InterfaceName, AssemblyName, ClassName, ServiceIp, URL, Method, ContentType, TimeOut, PackageID, IsTrans, Type, Enable)"
+                + " values (@p0, 'RFInterfaceLib.dll', @p1, 'http://127.0.0.1:8700', @p2, 'POST', 'application/json', 10000, @p3, 0, @p4, 1)";
+            Exec(sql, name, "RFInterfaceLib.Services.LoginService", "/" + name + "/", serverPackage, 1);
+            Exec(sql, name, name, "/" + name + "/", clientPackage, 0);
         }
 
         public static int Exec(string sql, params object[] values)
