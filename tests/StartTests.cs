@@ -29,7 +29,8 @@ namespace RFInterfaceLib.Tests
             {
                 Assert.Equal(23, InterfaceConfigInfo.xmlConfig.lstTransPropServer.Count);
                 Assert.Equal("http://127.0.0.1:8800/ChargeRecords", InterfaceConfigInfo.GetTransPropClientByName("ChargeRecords").url);
-                JObject answer = Api.Call("TestDbLogin", new { userAccount = "admin", userPassword = "123456" });
+                //NoPackage 作为服务和客户端的包
+                JObject answer = JObject.Parse(HttpClient.HttpSend("TestDbLogin", "{\"userAccount\":\"admin\",\"userPassword\":\"123456\"}"));
                 Assert.Equal("管理员", (string)answer["userName"]);
             });
         }

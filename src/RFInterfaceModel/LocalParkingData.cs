@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using RFInterfaceModel.Core;
 
 namespace RFInterfaceModel.LocalParkingData
 {
@@ -34,12 +35,7 @@ namespace RFInterfaceModel.LocalParkingData
     /// 本地进出场数据返回
     /// </summary>
     [DataContract]
-    public class LocalInOrOutResponse
+    public class LocalInOrOutResponse : ResponseBase
     {
-        [DataMember(Order = 0)]
-        public int resCode { get; set; }
-
-        [DataMember(Order = 1)]
-        public string resMsg { get; set; }
     }
 }

@@ -16,8 +16,6 @@ namespace RFInterfaceModel.Request
     [DataContract]
     public class GetServerTimeRequest
     {
-        [DataMember(Order = 0)]
-        public string stationNo { get; set; }
     }
 
     [DataContract]
@@ -65,8 +63,6 @@ namespace RFInterfaceModel.Request
     [DataContract]
     public class GetParkingLotInfoRequest
     {
-        [DataMember(Order = 0)]
-        public string stationNo { get; set; }
     }
 
     [DataContract]
