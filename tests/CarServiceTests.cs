@@ -90,11 +90,13 @@ namespace RFInterfaceLib.Tests
         public void AddChargeInfo_FullPayment_SavesRecordAndCarOwesNothing()
         {
             string carCode = Api.Park(90);
-            JObject response = Api.Call("AddChargeInfo", new { carCode, chargeMoney = 1000, paidMoney = 800, JMMoney = 200, payTime = Api.Time(DateTime.Now), chargeType = "1", chargeSource = "APP", stationNo = "T001" });
+            var chargeJMList = new[] { new { discountRuleId = 3 } };
+            JObject response = Api.Call("AddChargeInfo", new { carCode, chargeMoney = 1000, paidMoney = 800, JMMoney = 200, payTime = Api.Time(DateTime.Now), chargeType = "1", chargeSource = "APP", stationNo = "T001", chargeJMList });
             Assert.Equal(0, (int)response["resCode"]);
             DataRow record = Api.Rows("select * from tc_chargerecordinfo where CarCode=@p0", carCode).Cast<DataRow>().Single();
             Assert.Equal(8m, record["RealChargeAmount"]);
             Assert.Equal(2m, record["ReductionAmount"]);
+            Assert.Equal("减免2元@4", record["ReductionName"]);
             Assert.Equal(0, (int)Api.Call("GetCarInfo", new { carCode })["chargeMoney"]);
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Threading;
+using RFInterfaceLib.Client;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -25,8 +27,18 @@ namespace RFInterfaceLib.Tests
         [Fact]
         public void Start_FromDatabase_ServesConfiguredServices()
         {
-            Api.StartFromDatabase(() => Api.AddLoginLoopback("TestDbLogin", 1, 1), () =>
+            Api.StartFromDatabase(() =>
             {
+                Api.AddLoginLoopback("TestDbLogin", 1, 1);
+                Api.Exec("update pi_interface set Enable=0 where InterfaceName='Reconciliation'");
+            }, () =>
+            {
+                Api.Exec("update pi_interface set Enable=1 where InterfaceName='Reconciliation'");
+                Assert.Null(InterfaceConfigInfo.GetTransPropClientByName("Reconciliation"));
+                int sent = Platform.Received("/Reconciliation", item => true).Count;
+                ReconciliationClient.SendOneDayChargeRecordsInfo(DateTime.Today);
+                Assert.Equal(sent, Platform.Received("/Reconciliation", item => true).Count);
+
                 Assert.Equal(23, InterfaceConfigInfo.xmlConfig.lstTransPropServer.Count);
                 Assert.Equal("http://127.0.0.1:8800/ChargeRecords", InterfaceConfigInfo.GetTransPropClientByName("ChargeRecords").url);
                 //NoPackage 作为服务和客户端的包
@@ -55,6 +67,8 @@ namespace RFInterfaceLib.Tests
             {
                 InterfaceConfigInfo.uploadInterval = TimeSpan.FromDays(1).TotalMilliseconds;
                 Assert.True(InterfaceConfigInfo.Start());
+                //等正在运行的一轮上传结束
+                Thread.Sleep(1000);
             }
         }
     }
