@@ -34,10 +34,12 @@ namespace RFInterfaceLib.Tests
             AddChargeRecord(carCode, DateTime.Now);
             AddChargeRecord(carCode, DateTime.Now);
             List<int> ids = Api.Rows("select RecordId from tc_chargerecordinfo where CarCode=@p0 order by RecordId", carCode).Cast<DataRow>().Select(row => (int)row[0]).ToList();
+            Api.Exec("update tc_chargerecordinfo set InTime=null where RecordId=@p0", ids[0]);
 
             ChargeRecordsClient.UploadChargeRecord();
             List<JObject> sent = Platform.Received("/ChargeRecords", item => (string)item["carCode"] == carCode);
             Assert.Equal(ids, sent.Select(item => int.Parse((string)item["recordID"])));
+            Assert.Equal("", (string)sent[0]["inTime"]);
             Assert.Equal(400, (int)sent[0]["paidMoney"]);
             Assert.Equal(ids[1], Mark());
 

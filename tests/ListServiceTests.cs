@@ -24,7 +24,7 @@ namespace RFInterfaceLib.Tests
             Assert.Equal(6m, row["Fee"]);
             Assert.Equal(1, row["Flag"]);
 
-            Assert.Equal(0, (int)Api.Call("AddReservation", new { carCode, endTime, act = "0" })["resCode"]);
+            Assert.Equal(0, (int)Api.Call("AddReservation", new { carCode, act = "0" })["resCode"]);
             Assert.Equal(0, Api.Rows("select Flag from tc_appointment where CarCode=@p0", carCode)[0]["Flag"]);
         }
 
@@ -53,6 +53,12 @@ namespace RFInterfaceLib.Tests
 
             Assert.Equal(0, (int)Api.Call("EditBlackOrWhiteCar", new { carCode, act = "0" })["resCode"]);
             Assert.Equal(1, (int)Api.Call("GetBlackOrWhiteCar", new { carCode })["resCode"]);
+
+            //类型0可不带起止时间
+            Assert.Equal(0, (int)Api.Call("EditBlackOrWhiteCar", new { carCode, type = 0 })["resCode"]);
+            read = Api.Call("GetBlackOrWhiteCar", new { carCode });
+            Assert.Equal(0, (int)read["type"]);
+            Assert.Equal("2200-01-01 00:00:00", (string)read["endTime"]);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -63,6 +64,8 @@ namespace RFInterfaceLib.Tests
             JToken op = response["operatorList"].Single(item => (string)item["userAccount"] == "admin");
             Assert.Equal("123456", (string)op["userPassword"]);
             Assert.Equal("2124-01-01 08:00:00", (string)op["endTime"]);
+            string[] log = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", DateTime.Now.ToString("yyyyMMdd") + ".log"));
+            Assert.DoesNotContain("123456", log.Last(line => line.Contains("获取操作员账户信息，返回")));
         }
 
         [Fact]

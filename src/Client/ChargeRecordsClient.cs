@@ -52,7 +52,7 @@ namespace RFInterfaceLib.Client
                         jo = new JObject(
                             new JProperty("recordID", model.RecordId.ToString()),
                             new JProperty("carCode", model.CarCode),
-                            new JProperty("inTime", model.InTime.Value.ToString("yyyy-MM-dd HH:mm:ss")),
+                            new JProperty("inTime", model.InTime == null ? "" : model.InTime.Value.ToString("yyyy-MM-dd HH:mm:ss")),
                             new JProperty("payTime", model.ChargeDate.ToString("yyyy-MM-dd HH:mm:ss")),
                             new JProperty("GUID", string.IsNullOrEmpty(model.GUID) ? "" : model.GUID),
                             new JProperty("chargeMoney", (int)(model.ReceivableAmount * 100)),

@@ -70,9 +70,10 @@ namespace RFInterfaceLib.LocalExtend
                         Type tempType = assemblyTemp.GetType(classConfig.Name);
                         if (tempType != null)
                         {
-                            localExtend = Activator.CreateInstance(tempType, classConfig) as LocalUpLoadExtendClass;
-                            if (localExtend != null)
+                            LocalUpLoadExtendClass created = Activator.CreateInstance(tempType, classConfig) as LocalUpLoadExtendClass;
+                            if (created != null)
                             {
+                                localExtend = created;
                                 LogFile.WriteLogMessage("创建本地接口扩展：" + classConfig.Name + "成功");
                             }
                             else

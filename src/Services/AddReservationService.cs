@@ -174,6 +174,10 @@ namespace RFInterfaceLib.Services
                 {
                     return "车牌号不可为空";
                 }
+                if (jsonRequest.act == "0")//取消预约无需结束时间
+                {
+                    return "";
+                }
                 if (string.IsNullOrEmpty(jsonRequest.endTime))
                 {
                     return "结束时间不可为空";

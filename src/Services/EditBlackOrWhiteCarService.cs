@@ -67,8 +67,8 @@ namespace RFInterfaceLib.Services
                     }
                     else//编辑
                     {
-                        DateTime dtStartTime = DateTime.Parse(jsonRequest.beginTime);
-                        DateTime dtEndTime = DateTime.Parse(jsonRequest.endTime);
+                        DateTime dtStartTime = DateTime.Parse(string.IsNullOrEmpty(jsonRequest.beginTime) ? "2000-01-01 00:00:00" : jsonRequest.beginTime);
+                        DateTime dtEndTime = DateTime.Parse(string.IsNullOrEmpty(jsonRequest.endTime) ? "2200-01-01 00:00:00" : jsonRequest.endTime);
                         //更新
                         if (ModeList != null && ModeList.Count > 0)
                         {

@@ -85,7 +85,7 @@ namespace RFInterfaceLib.Services
                     {
                         if (sCarCode.Length >= 7)
                         {
-                            string sWhere = " CarCode like '%" + sCarCode.Substring(1, 6).Replace("'", "''") + "%' order by Crdtm desc";
+                            string sWhere = " CarCode like '%" + sCarCode.Substring(sCarCode.Length - 6).Replace("'", "''") + "%' order by Crdtm desc";
                             DataSet ds = bll.GetList(sWhere);
                             if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                             {

@@ -132,7 +132,7 @@ namespace RFInterfaceLib.Services
                         resMsg = "应收为0不能减免";
                     }    
                 }
-                else
+                else if (string.IsNullOrEmpty(resMsg))
                 {
                     resCode = -1;
                     resMsg = "未找到对应的场内记录实体";

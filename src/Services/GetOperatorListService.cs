@@ -95,7 +95,7 @@ namespace RFInterfaceLib.Services
                 response.resCode = resCode;
                 response.resMsg = resMsg;
                 result = JsonConvert.SerializeObject(response);
-                LogFile.WriteLogMessage("获取操作员账户信息，返回：" + result + ";msg:" + resMsg);
+                LogFile.WriteLogMessage("获取操作员账户信息，返回：" + resCode + ";msg:" + resMsg);
             }
             catch (Exception ex)
             {
