@@ -41,9 +41,9 @@ namespace RFInterfaceLib.Services
 
                 //业务
                 //① 	解析请求的JSON串
-                GetDiscountRuleInfoRequest requestDic = JsonConvert.DeserializeObject<GetDiscountRuleInfoRequest>(request);
+                GetDiscountRuleInfoRequest jsonRequest = JsonConvert.DeserializeObject<GetDiscountRuleInfoRequest>(request);
 
-                string deviceNo = requestDic.stationNo;
+                string deviceNo = jsonRequest.stationNo;
                 pb_station bllStation = new pb_station();
                 if ((bllStation.Get_DeviceIDByStationNo(deviceNo)) > 0)
                 {

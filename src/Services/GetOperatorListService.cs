@@ -41,11 +41,11 @@ namespace RFInterfaceLib.Services
 
                 //业务
                 //① 	解析请求的JSON串
-                GetOperatorListRequest requestDic = JsonConvert.DeserializeObject<GetOperatorListRequest>(request);
+                GetOperatorListRequest jsonRequest = JsonConvert.DeserializeObject<GetOperatorListRequest>(request);
 
                 pb_operator bllOperator = new pb_operator();
 
-                string deviceNo = requestDic.stationNo;
+                string deviceNo = jsonRequest.stationNo;
                 pb_station bllStation = new pb_station();
                 if ((bllStation.Get_DeviceIDByStationNo(deviceNo)) > 0)
                 {

@@ -38,7 +38,7 @@ namespace RFInterfaceLib.Services
 
                 //业务
                 //① 	解析请求的JSON串
-                GetParkingLotInfoRequest requestDic = JsonConvert.DeserializeObject<GetParkingLotInfoRequest>(request);
+                GetParkingLotInfoRequest jsonRequest = JsonConvert.DeserializeObject<GetParkingLotInfoRequest>(request);
 
                 ACS_Parking.BLL.tc_parkinglotinfo bllParkingLotInfo = new ACS_Parking.BLL.tc_parkinglotinfo();
 

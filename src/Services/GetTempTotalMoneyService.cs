@@ -54,11 +54,11 @@ namespace RFInterfaceLib.Services
                 LogFile.WriteLogMessage("计算临时车计费总金额接口，请求：" + request);
                 GetTempTotalMoneyRequest jsonRequest = JsonConvert.DeserializeObject<GetTempTotalMoneyRequest>(request);
 
-                tc_channel BLL36Channel = new tc_channel();
+                tc_channel bllChannel = new tc_channel();
                 DateTime dtStartTime = DateTime.Parse(jsonRequest.beginTime);
                 DateTime dtEndTime = DateTime.Parse(jsonRequest.endTime);
                 //临时收费规则计费规则
-                int RuleId = BLL36Channel.GetInChannelChargeRuleID();
+                int RuleId = bllChannel.GetInChannelChargeRuleID();
                 ACS_Parking.Model.tc_chargerule model = TableDataCache.AllChargeruleList.Find(b => b.ChargeRuleID == RuleId);
 
                 decimal MoneyTemp = PakingVideo_ParkingCharge.JiSCost.Money(dtStartTime, dtEndTime,model,0,null,null, PakingVideo_ParkingCharge.HolidayApiUtilReturn.NotAChary);
