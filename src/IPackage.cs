@@ -59,7 +59,7 @@ namespace RFInterfaceLib
                     {
                         string OldName = isClientSend?dataConfig.OldName:dataConfig.NewName;
                         string NewName =  isClientSend?dataConfig.NewName:dataConfig.OldName;
-                        JToken Value = (JsonIn[OldName] != null) ? JsonIn[OldName] : null;
+                        JToken Value = JsonIn[OldName];
 
                         //没有，设置默认值
                         if (Value == null && !(String.IsNullOrEmpty(dataConfig.DefaultValue)))
@@ -131,17 +131,13 @@ namespace RFInterfaceLib
                             }
                             catch (Exception ex)
                             {
-                                string mai = "";
-                                mai = "解析" + OldName + "到" + NewName + "异常" + ex.ToString();
-                                LogFile.WriteErrorLogMessage(mai);
+                                LogFile.WriteErrorLogMessage("解析" + OldName + "到" + NewName + "异常" + ex.ToString());
                             }
 
                         }
                         else
                         {
-                            string mei = "";
-                            mei = "解析" + OldName + "到" + NewName + "失败，" + OldName + "不存在";
-                            LogFile.WriteErrorLogMessage(mei);
+                            LogFile.WriteErrorLogMessage("解析" + OldName + "到" + NewName + "失败，" + OldName + "不存在");
                         }
                     }
                     result = JsonConvert.SerializeObject(JsonOut);

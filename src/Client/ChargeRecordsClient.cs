@@ -35,7 +35,7 @@ namespace RFInterfaceLib.Client
                 int totalPage = 0;
                 string wherestr = " RecordId>" + DBConfigInfo.interface_upload_charge_records_recordid;
 
-                DataSet ds = bll_GetDataByPrc.Get_RecordPage(10, 0, wherestr.ToString(),ref totalPage, "tc_chargerecordinfo", "RecordId", 0);
+                DataSet ds = bll_GetDataByPrc.Get_RecordPage(10, 0, wherestr,ref totalPage, "tc_chargerecordinfo", "RecordId", 0);
                 if (ds == null || ds.Tables.Count < 1 || ds.Tables[0].Rows.Count < 1)
                 {
                     return ;

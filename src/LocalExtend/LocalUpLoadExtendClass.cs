@@ -38,32 +38,30 @@ namespace RFInterfaceLib.LocalExtend
         {
             try
             {
+                localUrl = "";
+                timeOutSet = 2000;
+                dicEnableFlag = new Dictionary<string, bool>();
+                if (xmlConfig != null)
                 {
-                    localUrl = "";
-                    timeOutSet = 2000;
-                    dicEnableFlag = new Dictionary<string, bool>();
-                    if (xmlConfig != null)
+                    localUrl = xmlConfig.LocalUrl;
+                    timeOutSet = xmlConfig.TimeOutSet;
+                    if (!string.IsNullOrEmpty(xmlConfig.EnableFlag))
                     {
-                        localUrl = xmlConfig.LocalUrl;
-                        timeOutSet = xmlConfig.TimeOutSet;
-                        if (!string.IsNullOrEmpty(xmlConfig.EnableFlag))
+                        LogFile.WriteLogMessage("解析本地接口扩展功能使能...");
+                        JObject objData = JObject.Parse(xmlConfig.EnableFlag);
+                        if(objData != null)
                         {
-                            LogFile.WriteLogMessage("解析本地接口扩展功能使能...");
-                            JObject objData = JObject.Parse(xmlConfig.EnableFlag);
-                            if(objData != null)
+                            foreach(KeyValuePair<string, JToken> item in objData)
                             {
-                                foreach(KeyValuePair<string, JToken> item in objData)
-                                {
-                                    dicEnableFlag.Add(item.Key,item.Value.Value<int>() == 1);                                    
-                                }                               
-                            }                          
-                        }
-                        else
-                        {
-                            LogFile.WriteLogMessage("未启用本地接口扩展功能使能：");                          
-                        }
-                   
+                                dicEnableFlag.Add(item.Key,item.Value.Value<int>() == 1);                                    
+                            }                               
+                        }                          
                     }
+                    else
+                    {
+                        LogFile.WriteLogMessage("未启用本地接口扩展功能使能：");                          
+                    }
+               
                 }
             }
             catch (Exception xcp)

@@ -54,7 +54,6 @@ namespace RFInterfaceLib.Services
                 LogFile.WriteLogMessage("添加预约车辆信息,请求：" + request);
                 AddReservationRequest jsonRequest = JsonConvert.DeserializeObject<AddReservationRequest>(request);
 
-                tc_parkinglotinfo BLLParkinglotinfo = new tc_parkinglotinfo();
                 tc_appointment BLLAppointment = new tc_appointment();
                 DateTime dtNow = DateTime.Now;
                 string strCheckInputResult = CheckInput(jsonRequest);
@@ -93,7 +92,7 @@ namespace RFInterfaceLib.Services
                             modelOrignal.CarCode = jsonRequest.carCode;
                             modelOrignal.BeginTime = !string.IsNullOrEmpty(jsonRequest.beginTime) ? DateTime.Parse(jsonRequest.beginTime) : dtNow;
                             modelOrignal.EndTime = dtEndTime;
-                            modelOrignal.Fee = (decimal)jsonRequest.fee * (decimal)1.0 / 100;
+                            modelOrignal.Fee = (decimal)jsonRequest.fee / 100;
                             modelOrignal.Flag = 1;
                             modelOrignal.AddTime = dtNow;
                             modelOrignal.Remark1 = jsonRequest.note;
@@ -114,7 +113,7 @@ namespace RFInterfaceLib.Services
                             modelOrignal.CarCode = jsonRequest.carCode;
                             modelOrignal.BeginTime = !string.IsNullOrEmpty(jsonRequest.beginTime) ? DateTime.Parse(jsonRequest.beginTime) : dtNow;
                             modelOrignal.EndTime = dtEndTime;
-                            modelOrignal.Fee = (decimal)jsonRequest.fee * (decimal)1.0 / 100;
+                            modelOrignal.Fee = (decimal)jsonRequest.fee / 100;
                             modelOrignal.Flag = 1;
                             modelOrignal.AddTime = dtNow;
                             modelOrignal.Remark1 = jsonRequest.note;

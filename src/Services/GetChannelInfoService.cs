@@ -43,7 +43,6 @@ namespace RFInterfaceLib.Services
                 RFInterfaceModel.Request.GetChannelInfoRequest jsonRequest = JsonConvert.DeserializeObject<RFInterfaceModel.Request.GetChannelInfoRequest>(request);
 
                 ACS_Parking.BLL.tc_channel channelBLL = new ACS_Parking.BLL.tc_channel();
-                ACS_Parking.BLL.tc_chargerule bllChargerule = new ACS_Parking.BLL.tc_chargerule();
                 string deviceSerialNumber = jsonRequest.stationNo;
                 ACS_Parking.BLL.pb_station stationBLL = new ACS_Parking.BLL.pb_station();
                 if (stationBLL.Get_DeviceIDByStationNo(deviceSerialNumber) > 0)

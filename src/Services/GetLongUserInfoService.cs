@@ -50,7 +50,7 @@ namespace RFInterfaceLib.Services
                         res.rule.ruleID = ruleModel.ChargeRuleID.ToString();
                         res.rule.ruleName = ruleModel.ChargeRuleName;
 
-                        string rule = ruleModel.AllFilesName.ToString().Split('|')[1];
+                        string rule = ruleModel.AllFilesName.Split('|')[1];
                         if (ruleModel.ChargeNo == 10003)
                         {                          
                             res.rule.ruleAmount = (int)(100 * decimal.Parse(rule.Split(',')[0]));
